@@ -7,4 +7,9 @@ public class NoteEditer : MonoBehaviour {
     public static bool Editmode = false;
     public string MusicNameSetting = "Empty";
     public GameObject SaveNote;
+
+    void Awake()
+    {
+        Editmode = true;
+    }
 }

@@ -1,0 +1,226 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>One test a job, through the player's scenes.</summary>
+public class JobTests : Game
+{
+    [Fact]
+    public void StartOpensLogoThroughSceneZeroAndKeepsFullWidth()
+    {
+        var scenes = new List<string>();
+        Host.SceneLoaded = scenes.Add;
+        Open();
+        Assert.Equal(new[] { "Init", "Logo" }, scenes);
+        Assert.Equal(3.6f, Camera.main.orthographicSize, 4);
+        Assert.NotNull(DataManager.Ins_ONote);
+
+        DataManager.NextScene = null;
+        scenes.Clear();
+        Screen.width = 1024;
+        Screen.height = 768;
+        Open("RankView");
+        Host.SceneLoaded = null;
+        Assert.Equal(new[] { "RankView", "Init", "RankView" }, scenes);
+        Assert.Equal(4.8f, Camera.main.orthographicSize, 4);
+    }
+
+    [Fact]
+    public void LogoTapSpinsAndFadesTheCoverThenOpensSongSelect()
+    {
+        Open();
+        Assert.Equal("MainBGM", DataManager.BGM.clip.name);
+        Assert.True(DataManager.BGM.isPlaying);
+        Tap(0, 0);
+        Frames(25);
+        Assert.NotEqual(0, Find("Cover").transform.rotation.eulerAngles.z);
+        Assert.InRange(Renderer("Cover").color.a, 0.1f, 0.9f);
+        Until(() => Scene == "MusicSelect", 300);
+    }
+
+    [Fact]
+    public void SongSelectCyclesSongsAndLevelsOpensCreditAndStartsTheSong()
+    {
+        Open("MusicSelect");
+        Tap(4, 0);
+        Assert.Equal("Song2", Renderer("Cover").sprite.name);
+        Assert.Equal("Song2", DataManager.BGM.clip.name);
+        Assert.True(DataManager.BGM.isPlaying);
+        Assert.Equal("2", Digits("LevelNumber"));
+        Tap(0, -3);
+        Assert.Equal("Nomal", MusicSelect.LevelString);
+        Assert.Equal("Nomal", Renderer("Level").sprite.name);
+        Assert.Equal("5", Digits("LevelNumber"));
+
+        Tap(-5.5f, 3);
+        Assert.NotNull(Find("Credit(Clone)"));
+        Tap(4, 0);
+        Assert.Equal("Song2", Renderer("Cover").sprite.name);
+        Press("Close");
+        Assert.Null(Find("Credit(Clone)"));
+
+        Tap(0, 0);
+        Assert.Equal("Loading", Scene);
+        Assert.Equal("Song2", DataManager.MusicName);
+    }
+
+    [Fact]
+    public void LoadingResetsTheRunShowsBackgroundAndProgressThenPlays()
+    {
+        Open("MusicSelect");
+        GageManager.HP = 0.2f;
+        GageManager.Fever = 1;
+        GageManager.FeverMode = true;
+        TotalManager.Score = 500;
+        TotalManager.Combo = 9;
+        MusicManager.PlayingSpeed = 1.5f;
+        Tap(0, 0);
+        var gage = Find("LoadingGage").GetComponent<Image>();
+        Frames(1);
+        Assert.Equal("Song1", Renderer("BackGround").sprite.name);
+        Assert.Equal((1f, 0f, false, 0, 0, 1f, -3f), (GageManager.HP, GageManager.Fever, GageManager.FeverMode, TotalManager.Score, TotalManager.Combo, MusicManager.PlayingSpeed, MusicManager.MusicTimer));
+        Frames(1);
+        Assert.Equal(0.9f, gage.fillAmount);
+        Assert.Equal("GamePlay", Scene);
+    }
+
+    [Fact]
+    public void PlayDraggingOntoEachNoteHitsThemAllAndSavesTheScore()
+    {
+        StartSong();
+        var notes = Enumerable.Range(0, Find("MusicManager").transform.childCount).Select(i => Find("MusicManager").transform.GetChild(i)).ToList();
+        Assert.Equal((6, 1, 1), (notes.Count(n => n.GetComponent<OneNote>() != null), notes.Count(n => n.GetComponent<LongNote>() != null), notes.Count(n => n.GetComponent<SpeedNote>() != null)));
+
+        // The finger goes down at the line's angle, then drags it onto the farthest note inside the ring.
+        Touch(TouchPhase.Began, 2, 0);
+        var judged = new List<string>();
+        while (Scene == "GamePlay")
+        {
+            var next = Host.Objects.Where(o => o.GetComponent<Note>() != null && o.GetComponent<SpriteRenderer>().enabled && Distance(o) < 3.5f).OrderBy(Distance).LastOrDefault();
+            if (next != null)
+            {
+                float angle = next.GetComponent<Note>().Direction * Mathf.Deg2Rad;
+                Host.Touch(TouchPhase.Moved, 640 + 200 * Mathf.Cos(angle), 360 + 200 * Mathf.Sin(angle));
+            }
+            Host.Frame();
+            if (Find("Judgment")?.transform.childCount > 0) judged.Add(Judged);
+        }
+        Assert.Equal("RankView", Scene);
+        Assert.DoesNotContain("judgment_Miss(Clone)", judged);
+        Assert.Equal(8, TotalManager.Combo);
+        Assert.Equal(160, TotalManager.Score);
+        Assert.Equal(1.5f, MusicManager.PlayingSpeed);
+        Assert.Equal(160, PlayerPrefs.GetInt("Song1Easy"));
+    }
+
+    static float Distance(GameObject o) => Vector2.Distance(Vector2.zero, o.transform.position);
+
+    [Fact]
+    public void PausePausesTheSongResumesAfterThreeBeepsRestartsAndLeaves()
+    {
+        StartSong();
+        Press("Pause");
+        Assert.NotNull(Find("Pause(Clone)"));
+        Assert.False(DataManager.BGM.isPlaying);
+        Assert.False(Find("Pause").GetComponent<Button>().interactable);
+        float clock = MusicManager.MusicTimer;
+        Frames(30);
+        Assert.Equal(clock, MusicManager.MusicTimer);
+
+        Press("Resume");
+        Assert.Equal("Count", DataManager.Sound.clip.name);
+        Frames(170);
+        Assert.False(DataManager.BGM.isPlaying);
+        Until(() => Find("Pause(Clone)") == null, 20);
+        Assert.True(DataManager.BGM.isPlaying);
+        Assert.True(Find("Pause").GetComponent<Button>().interactable);
+
+        Key();
+        Assert.NotNull(Find("Pause(Clone)"));
+        Press("Restart");
+        Assert.Equal("Loading", Scene);
+        Until(() => Scene == "GamePlay");
+        Key();
+        Press("MusicSelect");
+        Assert.Equal("MusicSelect", Scene);
+    }
+
+    [Fact]
+    public void EscapeOutsidePlayAsksToExit()
+    {
+        Open("MusicSelect");
+        Key();
+        Assert.NotNull(Find("ExitPopup(Clone)"));
+        Press("Cancel");
+        Assert.Null(Find("ExitPopup(Clone)"));
+        Assert.False(Host.Quitted);
+        Key();
+        Press("OK");
+        Assert.True(Host.Quitted);
+    }
+
+    [Fact]
+    public void GameOverWhenHPRunsOutThenRestartOrBackToSongSelect()
+    {
+        StartSong();
+        GageManager.HP = 0.03f;
+        var note = Spawn(DataManager.Ins_ONote, 0.2f);
+        Aim(note.GetComponent<Note>().Direction + 90);
+        Until(() => Scene == "GameOver", 30);
+        Host.Frame();
+        Assert.Equal(0, GageManager.HP);
+        Assert.False(DataManager.BGM.isPlaying);
+        Tap(-2, -2);
+        Assert.Equal("Loading", Scene);
+
+        Open("GameOver");
+        Tap(2, -2);
+        Assert.Equal("MusicSelect", Scene);
+    }
+
+    [Fact]
+    public void RankViewCountsUpTheSavedScoreAndReturnsToSongSelect()
+    {
+        StartSong(1);
+        TotalManager.Score = 1234;
+        Until(() => Scene == "RankView", 600);
+        Assert.Equal(1234, PlayerPrefs.GetInt("Song2Easy"));
+        Frames(35);
+        Assert.InRange(int.Parse(Digits("ScoreNumber")), 1, 1233);
+        Until(() => Digits("ScoreNumber") == "1234" && Find("Cover").transform.rotation.eulerAngles.z == 0, 120);
+        Tap(0, -2.5f);
+        Assert.Equal("MusicSelect", Scene);
+        Frames(1);
+        Assert.Equal("1234", Digits("ScoreNumber"));
+    }
+
+    [Fact]
+    public void GameOverShowsTheAdOnceTheServiceIsReady()
+    {
+        Open("GameOver");
+        Frames(10);
+        Assert.Single(Log.ToString().Split('\n'), l => l.StartsWith("Advertisement.Show"));
+    }
+
+    [Fact]
+    public void NoteEditorShowsTheChartPinnedAndJudgesNothing()
+    {
+        Open("NoteEditer");
+        Assert.True(NoteEditer.Editmode);
+        DataManager.BGM.clip = Resources.Load<AudioClip>("Musics/Song1");
+        DataManager.BGM.Play();
+        Frames(120);
+        Assert.InRange(DataManager.BGM.timeSamples / 44100f - MusicManager.MusicTimer, 0, 0.02f);
+        var first = Find("-1");
+        Assert.True(first.GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal(3.5f + MusicManager.MusicTimer - 1, first.transform.position.x, 3);
+        Assert.Equal(0, first.transform.position.y, 3);
+        Assert.True(Find("-4").GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal(8, Find("MusicManager").transform.childCount);
+        Assert.Equal(0, Find("Judgment").transform.childCount);
+        Key();
+        Assert.Null(DataManager.Popup);
+    }
+}
