@@ -87,13 +87,22 @@ public abstract class Game
         Host.Frame();
     }
 
-    /// <summary>Sends a note of the prefab to reach the ring in the given time, and lets it wake.</summary>
+    /// <summary>Sends a note of the prefab, as the chart does, to reach the ring in the given time.</summary>
     protected static GameObject Spawn(GameObject prefab, float seconds)
     {
         var note = UnityEngine.Object.Instantiate(prefab, Find("MusicManager").transform);
         note.GetComponent<Note>().CreateTime = -MusicManager.MusicTimer - seconds;
-        Host.Frame();
         return note;
+    }
+
+    /// <summary>A tap note, with the line turned so that the note passes this far from the hit point.</summary>
+    protected static void Hit(float off)
+    {
+        var note = Spawn(DataManager.Ins_ONote, 0.2f);
+        Host.Frame();
+        Aim(note.GetComponent<Note>().Direction + 2 * (float)Math.Asin(off / 7) * Mathf.Rad2Deg);
+        Until(() => note == null);
+        Host.Frame();
     }
 
     protected static void Aim(float degrees) => Find("HitLine").transform.rotation = Quaternion.Euler(new Vector3(0, 0, degrees));

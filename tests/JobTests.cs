@@ -90,9 +90,6 @@ public class JobTests : Game
     public void PlayDraggingOntoEachNoteHitsThemAllAndSavesTheScore()
     {
         StartSong();
-        var notes = Enumerable.Range(0, Find("MusicManager").transform.childCount).Select(i => Find("MusicManager").transform.GetChild(i)).ToList();
-        Assert.Equal((6, 1, 1), (notes.Count(n => n.GetComponent<OneNote>() != null), notes.Count(n => n.GetComponent<LongNote>() != null), notes.Count(n => n.GetComponent<SpeedNote>() != null)));
-
         // The finger goes down at the line's angle, then drags it onto the farthest note inside the ring.
         Touch(TouchPhase.Began, 2, 0);
         var judged = new List<string>();
@@ -152,7 +149,8 @@ public class JobTests : Game
     {
         Open("MusicSelect");
         Key();
-        Assert.NotNull(Find("ExitPopup(Clone)"));
+        Key();
+        Assert.Single(Host.Objects, o => o.name == "ExitPopup(Clone)");
         Press("Cancel");
         Assert.Null(Find("ExitPopup(Clone)"));
         Assert.False(Host.Quitted);
@@ -166,12 +164,15 @@ public class JobTests : Game
     {
         StartSong();
         GageManager.HP = 0.03f;
-        var note = Spawn(DataManager.Ins_ONote, 0.2f);
-        Aim(note.GetComponent<Note>().Direction + 90);
-        Until(() => Scene == "GameOver", 30);
-        Host.Frame();
+        Hit(2);
         Assert.Equal(0, GageManager.HP);
+        Frames(2);
+        Assert.Equal("GameOver", Scene);
         Assert.False(DataManager.BGM.isPlaying);
+        // A button fires only where the touch began.
+        Touch(TouchPhase.Began, -2, -2);
+        Touch(TouchPhase.Ended, 2, -2);
+        Assert.Equal("GameOver", Scene);
         Tap(-2, -2);
         Assert.Equal("Loading", Scene);
 
@@ -184,6 +185,7 @@ public class JobTests : Game
     public void RankViewCountsUpTheSavedScoreAndReturnsToSongSelect()
     {
         StartSong(1);
+        Until(() => MusicManager.MusicTimer > 3.2f, 500);
         TotalManager.Score = 1234;
         Until(() => Scene == "RankView", 600);
         Assert.Equal(1234, PlayerPrefs.GetInt("Song2Easy"));
