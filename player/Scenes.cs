@@ -67,12 +67,13 @@ public static class Scenes
         Camera();
         var select = Make("MusicSelect").AddComponent<MusicSelect>();
         select.Musics = new[] { Song("Song1", 3, 6, 9, 12), Song("Song2", 2, 5, 8, 11) };
-        // 0: credit button, 1: cover, 2: speed dial round the cover, 3: left, 4: right, 5: level.
+        // As the script's comment lists them; the speed dial's ring lies round the cover.
         select.UI = new[]
         {
-            Box("CreditButton", -5.5f, 3, 1, 1), Box("Cover", 0, 0, 2, 2, CoverLayer), Box("Speed", 0, 0, 4, 4),
+            Sprite("BackGround"), Box("Cover", 0, 0, 2, 2, CoverLayer), Box("Speed", 0, 0, 4, 4),
             Box("Left", -4, 0, 1, 1), Box("Right", 4, 0, 1, 1), Box("Level", 0, -3, 2, 1),
         };
+        Box("CreditButton", -5.5f, 3, 1, 1);
         select.UI[3].transform.localScale = new Vector3(-1, 1, 1);
         select.NumberSprite = Digits();
         select.LevelSprite = new[] { "Easy", "Nomal", "Hard", "Extra" }.Select(n => new Sprite { name = n }).ToArray();

@@ -162,7 +162,7 @@ namespace UnityEngine
         {
             return new RaycastHit2D
             {
-                collider = Host.Objects.Where(o => o.activeInHierarchy && !o.destroyed && (layerMask & 1 << o.layer) != 0)
+                collider = Host.Objects.Where(o => o.activeInHierarchy && (layerMask & 1 << o.layer) != 0)
                     .SelectMany(o => o.GetComponents<BoxCollider2D>()).FirstOrDefault(b => b.enabled && b.Holds(origin))
             };
         }

@@ -86,7 +86,7 @@ namespace UnityEngine
             return c;
         }
 
-        public static GameObject Find(string name) => Host.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy && !o.destroyed);
+        public static GameObject Find(string name) => Host.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
     }
 
     public class Component : Object
