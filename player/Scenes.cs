@@ -8,8 +8,6 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
-    public const int CoverLayer = 8, UILayer = 5;
-
     /// <summary>Registers the scenes in build order and the prefabs at the paths the scripts load.</summary>
     public static void Register()
     {
@@ -70,7 +68,7 @@ public static class Scenes
         // As the script's comment lists them; the speed dial's ring lies round the cover.
         select.UI = new[]
         {
-            Sprite("BackGround"), Box("Cover", 0, 0, 2, 2, CoverLayer), Box("Speed", 0, 0, 4, 4),
+            Sprite("BackGround"), Box("Cover", 0, 0, 2, 2, LayerMask.NameToLayer("Cover")), Box("Speed", 0, 0, 4, 4),
             Box("Left", -4, 0, 1, 1), Box("Right", 4, 0, 1, 1), Box("Level", 0, -3, 2, 1),
         };
         Box("CreditButton", -5.5f, 3, 1, 1);
@@ -86,8 +84,8 @@ public static class Scenes
         Camera();
         var loading = Make("Loading").AddComponent<Loading>();
         loading.BackGround = Sprite("BackGround");
-        loading.LoadingGage = Make("LoadingGage", null, 0, -3);
-        loading.LoadingGage.AddComponent<Image>().fillAmount = 0;
+        loading.LoadingGage = Image("LoadingGage", 0, -3);
+        loading.LoadingGage.GetComponent<Image>().fillAmount = 0;
     }
 
     static void GamePlay()
@@ -140,7 +138,7 @@ public static class Scenes
         Camera();
         var g = Make("GameOver");
         var over = g.AddComponent<GameOver>();
-        over.UI = new[] { Box("Restart", -2, -2, 2, 1, UILayer), Box("MusicSelect", 2, -2, 2, 1, UILayer) };
+        over.UI = new[] { Box("Restart", -2, -2, 2, 1, LayerMask.NameToLayer("UI")), Box("MusicSelect", 2, -2, 2, 1, LayerMask.NameToLayer("UI")) };
         // Set when the scene's opening animation ends; no animation runs here.
         over.TouchOn = true;
         over.Effect = g.AddComponent<AudioSource>();
