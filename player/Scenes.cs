@@ -22,6 +22,8 @@ public static class Scenes
         {
             GamePlay();
             Make("NoteEditer").AddComponent<NoteEditer>().MusicNameSetting = "Easy/Song1";
+            // The chart's song, as the inspector sets it; the first build, before scene 0, has no music yet.
+            if (DataManager.BGM != null) DataManager.BGM.clip = Resources.Load<AudioClip>("Musics/Song1");
         });
 
         Host.Prefab("Prefabs/Note", Note<OneNote>("Note"));

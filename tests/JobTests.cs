@@ -211,9 +211,8 @@ public class JobTests : Game
     {
         Open("NoteEditer");
         Assert.True(NoteEditer.Editmode);
-        DataManager.BGM.clip = Resources.Load<AudioClip>("Musics/Song1");
-        DataManager.BGM.Play();
-        Frames(120);
+        Frames(240);
+        Assert.InRange(MusicManager.MusicTimer, 0.95f, 1.05f);
         Assert.InRange(DataManager.BGM.timeSamples / 44100f - MusicManager.MusicTimer, 0, 0.02f);
         var first = Find("-1");
         Assert.True(first.GetComponent<SpriteRenderer>().enabled);
