@@ -80,13 +80,13 @@ public class GageManager : MonoBehaviour {
                 FeverCircle.GetComponent<SpriteRenderer>().sprite = NomalCircleSprite;
                 FeverCircle.transform.rotation = Quaternion.identity;
 
-                // A full gauge swaps the plain bar for the clickable full bar; anything below full
-                // hides and disables it.
+                // A full gauge swaps the plain bar for the clickable full bar and its glow; anything
+                // below full hides and disables them.
                 if (Fever == 1f)
                 {
                     FeverFullGage.GetComponent<Button>().interactable = true;
                     FeverFullGage.SetActive(true);
-                    FeverBlur.SetActive(false);
+                    FeverBlur.SetActive(true);
                     FeverGage.SetActive(false);
                 }
                 else

@@ -4,6 +4,7 @@ using System.Collections;
 public class LogoAnimation : MonoBehaviour {
     public GameObject Cover, Black, touchtoStart;
     private float DelayBlack, Speed = 1f;
+    private bool Started = false;
 
     void Start()
     {
@@ -13,9 +14,10 @@ public class LogoAnimation : MonoBehaviour {
 
     void Update()
     {
-        // Each click starts another copy of the animation coroutine.
-        if (DataManager.Popup == null && Input.GetMouseButtonDown(0))
+        // Only the first click starts the animation.
+        if (DataManager.Popup == null && !Started && Input.GetMouseButtonDown(0))
         {
+            Started = true;
             StartCoroutine(StartAnim());
             DataManager.Sound.clip = DataManager.GameOver;
             DataManager.Sound.Play();

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Owns the play scene: keeps the shared song clock, note speed and drifting note direction, builds
@@ -141,16 +142,14 @@ public class MusicManager : MonoBehaviour
 		{
 			if (NoteEditer.Editmode)
 			{
-				// 44100 assumes the clip is sampled at 44.1 kHz; at another rate the editor clock
-				// drifts from the audio.
-				MusicTimer = DataManager.BGM.timeSamples / 44100f;    
+				MusicTimer = DataManager.BGM.timeSamples / (float)DataManager.BGM.clip.frequency;    
 			}
 			else
 			{
 				// While the clip plays the clock advances by smoothed frame time, and while it is
 				// stopped it takes the sample position; with the PlayDelayed(3) start it therefore
 				// reads 0 until audio begins.
-				MusicTimer = DataManager.BGM.isPlaying ? MusicTimer += Time.smoothDeltaTime : DataManager.BGM.timeSamples / 44100f;
+				MusicTimer = DataManager.BGM.isPlaying ? MusicTimer += Time.smoothDeltaTime : DataManager.BGM.timeSamples / (float)DataManager.BGM.clip.frequency;
 			}
 			NoteSpeed = PlayerSetSpeed * PlayingSpeed;
 
@@ -164,8 +163,8 @@ public class MusicManager : MonoBehaviour
 		{
 			DataManager.BGM.Stop();
 			// The key is song name plus difficulty, e.g. "Song1Hard", the same key MusicSelect
-			// reads to show the best score; the current score is written whether or not it is
-			// higher.
+			// reads to show the best score; only a higher score is written.
+			if (TotalManager.Score > PlayerPrefs.GetInt(DataManager.MusicName + MusicSelect.LevelString))
 			PlayerPrefs.SetInt(DataManager.MusicName + MusicSelect.LevelString, TotalManager.Score);
 			Application.LoadLevel("RankView");
 		}
@@ -198,14 +197,12 @@ public class MusicManager : MonoBehaviour
 				{
 					case "O":
 						GameObject o = Instantiate(DataManager.Ins_ONote, transform);
-						// The time is parsed with the device culture, so a comma decimal separator
-						// would split the field.
-						o.GetComponent<Note>().CreateTime = float.Parse(temp1[1]);
+						o.GetComponent<Note>().CreateTime = float.Parse(temp1[1], CultureInfo.InvariantCulture);
 						o.name = temp1[1];
 						break;
 					case "L":
 						GameObject l = Instantiate(DataManager.Ins_LNote, transform);
-						l.GetComponent<Note>().CreateTime = float.Parse(temp1[1]);
+						l.GetComponent<Note>().CreateTime = float.Parse(temp1[1], CultureInfo.InvariantCulture);
 						l.name = temp1[1];
 						// Every field after the time becomes one segment length, so "L,2.5,4,8"
 						// gives two segments.
@@ -222,9 +219,9 @@ public class MusicManager : MonoBehaviour
 						break;
 				case "S":
 						GameObject s = Instantiate(DataManager.Ins_SNote, transform);
-						s.GetComponent<Note>().CreateTime = float.Parse(temp1[1]);
+						s.GetComponent<Note>().CreateTime = float.Parse(temp1[1], CultureInfo.InvariantCulture);
 						s.name = temp1[1];
-						s.GetComponent<SpeedNote>().SpeedSetting = float.Parse(temp1[2]);
+						s.GetComponent<SpeedNote>().SpeedSetting = float.Parse(temp1[2], CultureInfo.InvariantCulture);
 						break;
 					default:
 						break;

@@ -243,6 +243,7 @@ public class MusicSelect : MonoBehaviour {
                                     // to rest.
                                     CoverRotate = -360;
                                     DataManager.BGM.clip = Resources.Load("Musics/" + Musics[SelectMusicIndex].name) as AudioClip;
+                                    StopAllCoroutines();
                                     StartCoroutine(BGMUP());
                                     DataManager.BGM.Play();
                                     break;
@@ -255,6 +256,7 @@ public class MusicSelect : MonoBehaviour {
                                     DataManager.Cover = UI[1].GetComponent<SpriteRenderer>().sprite;
                                     CoverRotate = 360;
                                     DataManager.BGM.clip = Resources.Load("Musics/" + Musics[SelectMusicIndex].name) as AudioClip;
+                                    StopAllCoroutines();
                                     StartCoroutine(BGMUP());
                                     DataManager.BGM.Play();
                                     break;

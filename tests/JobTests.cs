@@ -182,20 +182,21 @@ public class JobTests : Game
     }
 
     [Fact]
-    public void RankViewCountsUpTheSavedScoreAndReturnsToSongSelect()
+    public void RankViewCountsUpTheScoreAndSongSelectKeepsTheBest()
     {
+        PlayerPrefs.SetInt("Song2Easy", 2000);
         StartSong(1);
         Until(() => MusicManager.MusicTimer > 3.2f, 500);
         TotalManager.Score = 1234;
         Until(() => Scene == "RankView", 600);
-        Assert.Equal(1234, PlayerPrefs.GetInt("Song2Easy"));
+        Assert.Equal(2000, PlayerPrefs.GetInt("Song2Easy"));
         Frames(35);
         Assert.InRange(int.Parse(Digits("ScoreNumber")), 1, 1233);
         Until(() => Digits("ScoreNumber") == "1234" && Find("Cover").transform.rotation.eulerAngles.z == 0, 120);
         Tap(0, -2.5f);
         Assert.Equal("MusicSelect", Scene);
         Frames(1);
-        Assert.Equal("1234", Digits("ScoreNumber"));
+        Assert.Equal("2000", Digits("ScoreNumber"));
     }
 
     [Fact]
@@ -213,7 +214,8 @@ public class JobTests : Game
         Assert.True(NoteEditer.Editmode);
         Frames(240);
         Assert.InRange(MusicManager.MusicTimer, 0.95f, 1.05f);
-        Assert.InRange(DataManager.BGM.timeSamples / 44100f - MusicManager.MusicTimer, 0, 0.02f);
+        // Song1 is sampled at 48 kHz.
+        Assert.InRange(DataManager.BGM.timeSamples / 48000f - MusicManager.MusicTimer, 0, 0.02f);
         var first = Find("-1");
         Assert.True(first.GetComponent<SpriteRenderer>().enabled);
         Assert.Equal(3.5f + MusicManager.MusicTimer - 1, first.transform.position.x, 3);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -142,7 +143,11 @@ public class RuleTests : Game
     [Fact]
     public void ChartTextBecomesNotesAndAMissingChartIsLogged()
     {
+        // Chart times have a decimal point on a device whose culture writes a comma.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         StartSong();
+        CultureInfo.CurrentCulture = culture;
         var notes = Enumerable.Range(0, Find("MusicManager").transform.childCount).Select(i => Find("MusicManager").transform.GetChild(i)).ToArray();
         Assert.Equal(new[] { "-1", "-1.5", "-2", "-2.5", "-3.5", "-4", "-4.5", "-5" }, notes.Select(n => n.name));
         Assert.Equal(new[] { -1, -1.5f, -2, -2.5f, -3.5f, -4, -4.5f, -5 }, notes.Select(n => n.GetComponent<Note>().CreateTime));

@@ -83,7 +83,7 @@ namespace UnityEngine
                 Call(b, "Start");
             }
             foreach (var b in Behaviours().Where(b => b.started)) Call(b, "Update");
-            foreach (var r in waiting)
+            foreach (var r in waiting.Where(routines.Contains))
                 if (r.owner.destroyed || !r.owner.gameObject.activeInHierarchy || now >= r.wake && !Step(r)) routines.Remove(r);
             foreach (var o in Objects) foreach (var a in o.GetComponents<AudioSource>()) a.Advance(Time.deltaTime);
 
@@ -170,6 +170,8 @@ namespace UnityEngine
             var r = new Routine { owner = owner, it = it };
             if (Step(r)) routines.Add(r);
         }
+
+        internal static void StopAll(MonoBehaviour owner) => routines.RemoveAll(r => r.owner == owner);
 
         static bool Step(Routine r)
         {

@@ -110,6 +110,8 @@ namespace UnityEngine
         public void StartCoroutine(IEnumerator routine) => Host.Run(this, routine);
 
         public void StartCoroutine(string methodName, object value) => StartCoroutine((IEnumerator)Host.Method(GetType(), methodName).Invoke(this, new[] { value }));
+
+        public void StopAllCoroutines() => Host.StopAll(this);
     }
 
     public class Transform : Component
